@@ -142,9 +142,9 @@ namespace UnityEngine
             routine.until = now + (routine.body.Current is YieldInstruction wait ? wait.seconds : 0f);
         }
 
-        static List<T> Live<T>()
+        static T[] Live<T>() where T : Object
         {
-            return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
+            return Object.FindObjectsByType<T>(FindObjectsInactive.Exclude, FindObjectsSortMode.None);
         }
 
         static void Each(string message)
