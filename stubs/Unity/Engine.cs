@@ -152,7 +152,7 @@ namespace UnityEngine
             foreach (var behaviour in Live<MonoBehaviour>())
             {
                 // Start goes to those not started yet, the other messages only to those started.
-                if (behaviour.destroyed || !behaviour.enabled || !behaviour.gameObject.activeInHierarchy || behaviour.started == (message == "Start"))
+                if (!behaviour.enabled || !behaviour.gameObject.activeInHierarchy || behaviour.started == (message == "Start"))
                 {
                     continue;
                 }
@@ -194,7 +194,7 @@ namespace UnityEngine
             {
                 if (!self.gameObject.destroyed)
                 {
-                    self.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => Send(m, message, other));
+                    self.gameObject.SendMessage(message, other);
                 }
             }
         }

@@ -150,11 +150,11 @@ namespace UnityEngine
             return components.OfType<T>().FirstOrDefault();
         }
 
-        public void SendMessage(string methodName)
+        public void SendMessage(string methodName, params object[] value)
         {
             foreach (var behaviour in components.OfType<MonoBehaviour>().ToArray())
             {
-                Engine.Send(behaviour, methodName);
+                Engine.Send(behaviour, methodName, value);
             }
         }
 
