@@ -103,16 +103,15 @@ public class FadeToBlack : MonoBehaviour
             renderer.enabled = true;
         }
         
-        // Each step waits time * StepSize and adds StepSize / time, so one ramp takes about time
-        // squared seconds: time 1 gives 50 waits of 0.02 s, and time 2 gives 100 waits of 0.04 s,
-        // 4 s.
+        // Each step waits time * StepSize and adds StepSize, so one ramp takes about time seconds:
+        // time 1 gives 50 waits of 0.02 s, and time 2 gives 50 waits of 0.04 s.
         float t = 0f;
         while (t <= 1f)
         {
             renderer.color = new Color(renderer.color.r, renderer.color.g, renderer.color.b, t);
             // Realtime waits keep the fade running even when Time.timeScale is zero.
             yield return new WaitForSecondsRealtime(time * StepSize);
-            t += StepSize / time;
+            t += StepSize;
         }
 
         // The loop can stop just short of 1, so alpha is forced to fully opaque before the
@@ -127,7 +126,7 @@ public class FadeToBlack : MonoBehaviour
         {
             renderer.color = new Color(renderer.color.r, renderer.color.g, renderer.color.b, t);
             yield return new WaitForSecondsRealtime(time * StepSize);
-            t -= StepSize / time;
+            t -= StepSize;
         }
 
         // Likewise forces full transparency after the ramp down.

@@ -33,7 +33,7 @@ public class VacuumSound : MonoBehaviour
             startSource.time = TimeFromValue(startCurve, soundFrequency) * startSource.clip.length;
             startSource.Play();
             startSource.Play(); // Crackling removal
-            runSource.PlayDelayed(startSource.clip.length);
+            runSource.PlayDelayed(startSource.clip.length - startSource.time);
         }
 
         if (vacuumController.OnVacuumButtonUp)

@@ -9,7 +9,7 @@ public class advice : MonoBehaviour
     private bool happened;
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.E))
+        if (happened && Input.GetKeyDown(KeyCode.E))
         {
             PressEText.gameObject.SetActive(false);
             SuckDevilText.gameObject.SetActive(true);
