@@ -26,13 +26,13 @@ public class FadeToBlack : MonoBehaviour
     {
         // Only one fader survives; a duplicate arriving with a reloaded scene destroys its whole
         // object.
-        if (current != null && current != (FadeToBlack) this)
+        if (current != null && current != this)
         {
             Destroy(gameObject);
             return;
         }
 
-        current = (FadeToBlack) this;
+        current = this;
 
         if (GetComponentInParent<Canvas>() == null)
         {
